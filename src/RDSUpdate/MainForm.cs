@@ -87,6 +87,21 @@ namespace RDSUpdate
 			
 			init("COM1","COM2");
 			ComLabel.Text = "COM1";
+
+			// Mono never raises DataReceived: poll the head unit's port instead
+			if (Type.GetType("Mono.Runtime") != null)
+			{
+				System.Windows.Forms.Timer pollTimer = new System.Windows.Forms.Timer(this.components);
+				pollTimer.Interval = 10;
+				pollTimer.Tick += delegate
+				{
+					if (this.serialPort1.IsOpen)
+					{
+						this.serialPort1_DataReceived(this.serialPort1, null);
+					}
+				};
+				pollTimer.Enabled = true;
+			}
 		}
 
 		//
