@@ -1,0 +1,40 @@
+/*
+ * Serial line stand-in: an LD_PRELOAD library that lets Mono's SerialPort open a
+ * pseudo-terminal as a COM port. Mono sets the modem lines with TIOCMGET/TIOCMSET/
+ * TIOCMBIS/TIOCMBIC, which a pseudo-terminal refuses with ENOTTY; this answers them
+ * as a line with no modem signal set.
+ * Build: gcc -shared -fPIC -o libptyserial.so ptyserial.c -ldl
+ */
+#define _GNU_SOURCE
+#include <dlfcn.h>
+#include <errno.h>
+#include <stdarg.h>
+#include <sys/ioctl.h>
+
+int ioctl(int fd, unsigned long request, ...)
+{
+	static int (*real_ioctl)(int, unsigned long, ...);
+	va_list args;
+	void *arg;
+	int result;
+
+	va_start(args, request);
+	arg = va_arg(args, void *);
+	va_end(args);
+
+	if (!real_ioctl)
+	{
+		real_ioctl = (int (*)(int, unsigned long, ...))dlsym(RTLD_NEXT, "ioctl");
+	}
+	result = real_ioctl(fd, request, arg);
+	if (result == -1 && errno == ENOTTY &&
+		(request == TIOCMGET || request == TIOCMSET || request == TIOCMBIS || request == TIOCMBIC))
+	{
+		if (request == TIOCMGET)
+		{
+			*(int *)arg = 0;
+		}
+		return 0;
+	}
+	return result;
+}
