@@ -18,6 +18,10 @@ namespace Stubs
 		public string ID = "PS123-045rev01";
 		// left in its bootloader: no KQ/ID/PD; the key reset makes it ask for the firmware
 		public bool InBootloader = false;
+		// a bootloader that does not start: answers '-' after RU
+		public bool BootloaderFails = false;
+		// answers '?' once to this line (0: the first) of the bootloader and of the firmware
+		public int GarbledLine = -1;
 		public System.IO.TextWriter Log = null;
 
 		// what it received: commands (KQ, ID, PD, RU, X), kept hex lines, key codes
@@ -33,6 +37,7 @@ namespace Stubs
 		private string unitLink, keyPadLink;
 		private StringBuilder unitInput = new StringBuilder();
 		private List<byte> keyPadInput = new List<byte>();
+		private List<List<string>> garbled = new List<List<string>>();
 		private Thread thread;
 		private volatile bool running;
 
@@ -139,7 +144,7 @@ namespace Stubs
 			}
 			else if (this.mode == Mode.Download && line == "RU")
 			{
-				bool started = this.BootloaderLines.Count > 0 && this.BootloaderLines[this.BootloaderLines.Count - 1] == EndOfFile;
+				bool started = !this.BootloaderFails && this.BootloaderLines.Count > 0 && this.BootloaderLines[this.BootloaderLines.Count - 1] == EndOfFile;
 				this.mode = started ? Mode.Flash : Mode.Running;
 				this.Send("RU", started ? "+" : "-");
 			}
@@ -154,7 +159,7 @@ namespace Stubs
 			}
 		}
 
-		// keeps a line whose Intel hex checksum is right
+		// keeps a line whose Intel hex checksum is right and that is not garbled
 		private bool Keep(List<string> lines, string line)
 		{
 			int total = 0;
@@ -171,6 +176,11 @@ namespace Stubs
 			}
 			if (line.Length % 2 == 0 || (total & 0xFF) != 0)
 			{
+				return false;
+			}
+			if (lines.Count == this.GarbledLine && !this.garbled.Contains(lines))
+			{
+				this.garbled.Add(lines);
 				return false;
 			}
 			lines.Add(line);
