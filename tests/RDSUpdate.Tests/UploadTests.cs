@@ -22,11 +22,11 @@ namespace RDSUpdate.Tests
 		private const string EndOfFile = ":00000001FF";
 
 		// first line: the ID record (type 40) of a PS123-045rev01
-		private static readonly string[] Firmware =
+		internal static readonly string[] Firmware =
 		{
 			Record(0x40, "PS123-045r01"), Record(0x00, "firmware line 1"), Record(0x00, "firmware line 2"), Record(0x00, "firmware line 3"), EndOfFile
 		};
-		private static readonly string[] Bootloader = { Record(0x00, "bootloader 1"), Record(0x00, "bootloader 2"), EndOfFile };
+		internal static readonly string[] Bootloader = { Record(0x00, "bootloader 1"), Record(0x00, "bootloader 2"), EndOfFile };
 
 		[Fact]
 		public void UploadFlashesBootloaderThenFirmware()
