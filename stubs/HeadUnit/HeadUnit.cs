@@ -129,14 +129,18 @@ namespace Stubs
 			{
 				this.Commands.Add(line);
 			}
-			if (this.mode == Mode.Running && (line == "KQ" || line == "PD"))
+			if (this.mode == Mode.Running && line == "KQ")
 			{
-				this.mode = line == "PD" ? Mode.Download : this.mode;
-				this.Send(line);
+				this.Send("KQ");
 			}
 			else if (this.mode == Mode.Running && line == "ID")
 			{
 				this.Send("ID", this.ID);
+			}
+			else if (this.mode == Mode.Running && line == "PD")
+			{
+				this.mode = Mode.Download;
+				this.Send("PD");
 			}
 			else if (this.mode == Mode.Download && line.StartsWith(":"))
 			{
