@@ -81,13 +81,16 @@ namespace RDSUpdate.Tests
 				watch.Interval = 100;
 				watch.Tick += delegate
 				{
-					askedAgain = unit.Commands.Count(command => command == "ID") >= 2 && form.Controls["SendHexFileLabel"].Text == "ID wrong, send it back again.";
-					if (askedAgain || form.IsDisposed)
+					if (form.IsDisposed)
 					{
 						watch.Dispose();
+						return;
 					}
+					// two IDs, looked up without enumerating the list that the stand-in fills
+					askedAgain = unit.Commands.LastIndexOf("ID") > unit.Commands.IndexOf("ID") && form.Controls["SendHexFileLabel"].Text == "ID wrong, send it back again.";
 					if (askedAgain)
 					{
+						watch.Dispose();
 						typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.Controls["StopPictureBox"], new object[] { EventArgs.Empty });
 					}
 				};
