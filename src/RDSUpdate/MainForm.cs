@@ -225,8 +225,8 @@ namespace RDSUpdate
 				hexString = hexFile.ReadLine();
 				char[] hexChar;
 				hexChar = hexString.ToCharArray();
-				//first character must be a ":"
-				if (hexChar[0] != ':')
+				//first character must be a ":", then hex digits only
+				if (!System.Text.RegularExpressions.Regex.IsMatch(hexString, "^:[0-9A-Fa-f]{2,}$"))
 				{
 					hexFile.Close();
 					return false;

@@ -27,6 +27,10 @@ namespace RDSUpdate.Tests
 			otherHardware[0] = UploadTests.Record(0x40, "XS123-045r01");
 			yield return new object[] { otherHardware, Bootloader, "Problem with hex file." };
 			yield return new object[] { Firmware, null, "Problem with hex file." };
+			yield return new object[] { Firmware.Take(2).Concat(new[] { "" }).Concat(Firmware.Skip(2)).ToArray(), Bootloader, "Checksum function failed in hex file." };
+			string[] notHex = (string[])Bootloader.Clone();
+			notHex[0] = notHex[0].Replace('4', 'G');
+			yield return new object[] { Firmware, notHex, "Problem with hex file." };
 		}
 
 		[Theory]
