@@ -502,7 +502,7 @@ namespace RDSUpdate
 			//Do some sutff at initialization
 			try
 			{
-				if(count == 1 && (started == false))
+				if(count == 1 && (started == false) && this.UploadPictureBox.Enabled)
 				{
 					started = true;
 					Project_def.TimerState = 3;

@@ -106,6 +106,30 @@ namespace RDSUpdate.Tests
 		}
 
 		[Fact]
+		public void UnopenedCOMPortStopsBeforeTheUpload()
+		{
+			HeadUnit unit = new HeadUnit();
+			string shown = null;
+			UploadTests.Run(unit, Firmware, Bootloader, delegate(MainForm form)
+			{
+				// the unit is on COM3 and COM1 can't be opened: once the upload would have started, press Close
+				System.Windows.Forms.Timer watch = new System.Windows.Forms.Timer();
+				watch.Interval = 3500;
+				watch.Tick += delegate
+				{
+					watch.Dispose();
+					shown = form.Controls["CheckHexFileLabel"].Text;
+					typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.Controls["ClosePictureBox"], new object[] { EventArgs.Empty });
+				};
+				watch.Enabled = true;
+			}, "COM3");
+
+			Assert.Equal("Impossible to open the COM Port", shown);
+			Assert.Empty(unit.Keys);
+			Assert.Empty(unit.Commands);
+		}
+
+		[Fact]
 		public void ChosenCOMPortIsOpenedAndUsed()
 		{
 			HeadUnit unit = new HeadUnit();
