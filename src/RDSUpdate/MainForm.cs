@@ -265,7 +265,7 @@ namespace RDSUpdate
 			hexString = hexFile.ReadLine();
 			char[] chars;
 			chars = hexString.ToCharArray();
-			if (chars.Length < 20)
+			if (chars.Length < 33)
 			{
 				hexFile.Close();
 				return false;

@@ -23,6 +23,7 @@ namespace RDSUpdate.Tests
 			wrongChecksum[1] = wrongChecksum[1].Substring(0, wrongChecksum[1].Length - 2) + "00";
 			yield return new object[] { wrongChecksum, Bootloader, "Checksum function failed in hex file." };
 			yield return new object[] { Firmware.Skip(1).ToArray(), Bootloader, "Get ID function failed in hex file." };
+			yield return new object[] { new[] { UploadTests.Record(0x40, "PS123-") }.Concat(Firmware.Skip(1)).ToArray(), Bootloader, "Get ID function failed in hex file." };
 			string[] otherHardware = (string[])Firmware.Clone();
 			otherHardware[0] = UploadTests.Record(0x40, "XS123-045r01");
 			yield return new object[] { otherHardware, Bootloader, "Problem with hex file." };
