@@ -79,9 +79,9 @@ namespace RDSUpdate
 			
 			COM.SetCOMPortNameEvent += new COM.SetCOMPortNameDelegate(this.SetCOMPortNameReceivedEvent);
 
-			COM form2 = new COM();
-			form2.InstanceRef = this;
-			this.InstanceRefCOM = form2;
+			COM comForm = new COM();
+			comForm.InstanceRef = this;
+			this.InstanceRefCOM = comForm;
 			this.timer1.Enabled = true;
 			this.ErrorTimer.Enabled = true;
 			
@@ -581,49 +581,49 @@ namespace RDSUpdate
 							System.Threading.Thread.Sleep(5);
 							
 							//Send empty key reset
-							byte[] byteBand1 = new byte[5];
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x04; byteBand1[2] = 0xFC;
-							this.serialPort2.Write(byteBand1,0,3);
+							byte[] keyResetBytes = new byte[5];
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x04; keyResetBytes[2] = 0xFC;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 							
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x05; byteBand1[2] = 0XFB;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x05; keyResetBytes[2] = 0XFB;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 							
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x0A; byteBand1[2] = 0XF6;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x0A; keyResetBytes[2] = 0XF6;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 							
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x0B; byteBand1[2] = 0XF5;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x0B; keyResetBytes[2] = 0XF5;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 							
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x0C; byteBand1[2] = 0XF4;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x0C; keyResetBytes[2] = 0XF4;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x0D; byteBand1[2] = 0XF3;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x0D; keyResetBytes[2] = 0XF3;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x16; byteBand1[2] = 0XEA;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x16; keyResetBytes[2] = 0XEA;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x13; byteBand1[2] = 0XED;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x13; keyResetBytes[2] = 0XED;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x0E; byteBand1[2] = 0XF2;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x0E; keyResetBytes[2] = 0XF2;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x08; byteBand1[2] = 0XF8;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x08; keyResetBytes[2] = 0XF8;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 
-							byteBand1[0] = 0x3A; byteBand1[1] = 0x16; byteBand1[2] = 0XEA;
-							this.serialPort2.Write(byteBand1,0,3);
+							keyResetBytes[0] = 0x3A; keyResetBytes[1] = 0x16; keyResetBytes[2] = 0XEA;
+							this.serialPort2.Write(keyResetBytes,0,3);
 							System.Threading.Thread.Sleep(1000);
 						}
 						else
