@@ -181,7 +181,7 @@ namespace RDSUpdate
 			
 			if (HexFileStruct.Hardware1 == 'P' && HexFileStruct.Hardware2 == 'S')
 			{
-				Project_def.bootloaderFileName = "pro_runHexFile.hex";
+				Project_def.bootloaderFileName = Project_def.pro_runHexFile;
 				Project_def.BootLoaderState = 1;
 				try
 				{
