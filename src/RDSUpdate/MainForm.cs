@@ -111,7 +111,7 @@ namespace RDSUpdate
 		{
 			CheckHexFileLabel.Text = "";
 			
-			// #1: initialisation serial connection
+			// initialisation serial connection
 			try
 			{
 				this.serialPort1.PortName = PortName;
@@ -499,7 +499,7 @@ namespace RDSUpdate
 
 		private void timer1_Tick(object sender, System.EventArgs e)
 		{
-			//Do some sutff at initialization
+			//Do some stuff at initialization
 			try
 			{
 				if(count == 1 && (started == false) && this.UploadPictureBox.Enabled)
